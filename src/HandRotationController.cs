@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class HandRotationController : MonoBehaviour
+{
+    private float theta;
+    private float speed = 1f;
+    public bool reverse;
+
+    // Update is called once per frame
+    void Update()
+    {
+        // The spin rate follows cos(theta), so the hand swings back and forth. reverse mirrors the
+        // direction.
+        theta += 0.7f * Time.deltaTime;
+
+        if (!reverse)
+        {
+            gameObject.transform
+            .Rotate(0, 0, Mathf.Cos(theta) / 4f * speed);
+        } else
+        {
+            gameObject.transform
+            .Rotate(0, 0, -Mathf.Cos(theta) / 4f * speed);
+        }
+    }
+}

@@ -1,0 +1,175 @@
+namespace UnityEngine.UI.Extensions
+{
+	[AddComponentMenu("UI/Effects/Extensions/Nicer Outline")]
+	public class NicerOutline : BaseMeshEffect
+	{
+		[SerializeField]
+		private Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
+
+		[SerializeField]
+		private Vector2 m_EffectDistance = new Vector2(1f, -1f);
+
+		[SerializeField]
+		private bool m_UseGraphicAlpha = true;
+
+		public Color effectColor
+		{
+			get
+			{
+				return m_EffectColor;
+			}
+			set
+			{
+				m_EffectColor = value;
+				if (base.graphic != null)
+				{
+					base.graphic.SetVerticesDirty();
+				}
+			}
+		}
+
+		public Vector2 effectDistance
+		{
+			get
+			{
+				return m_EffectDistance;
+			}
+			set
+			{
+				// Each axis is clamped to between -600 and 600.
+				if (value.x > 600f)
+				{
+					value.x = 600f;
+				}
+				if (value.x < -600f)
+				{
+					value.x = -600f;
+				}
+				if (value.y > 600f)
+				{
+					value.y = 600f;
+				}
+				if (value.y < -600f)
+				{
+					value.y = -600f;
+				}
+				// Vertices are only marked dirty when the value actually changes.
+				if (!(m_EffectDistance == value))
+				{
+					m_EffectDistance = value;
+					if (base.graphic != null)
+					{
+						base.graphic.SetVerticesDirty();
+					}
+				}
+			}
+		}
+
+		public bool useGraphicAlpha
+		{
+			get
+			{
+				return m_UseGraphicAlpha;
+			}
+			set
+			{
+				m_UseGraphicAlpha = value;
+				if (base.graphic != null)
+				{
+					base.graphic.SetVerticesDirty();
+				}
+			}
+		}
+
+		/// <summary>
+		/// For each vertex in [start, end), an unchanged copy is appended at the end, and slot i is
+		/// overwritten with the shifted, recoloured copy. Originals therefore always end up last
+		/// and draw on top.
+		/// </summary>
+		protected void ApplyShadowZeroAlloc(System.Collections.Generic.List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
+		{
+			// Capacity is doubled up front so the Adds in the loop don't regrow the list.
+			int num = verts.Count * 2;
+			if (verts.Capacity < num)
+			{
+				verts.Capacity = num;
+			}
+			for (int i = start; i < end; i++)
+			{
+				UIVertex item = verts[i];
+				verts.Add(item);
+				Vector3 position = item.position;
+				position.x += x;
+				position.y += y;
+				item.position = position;
+				Color32 color2 = color;
+				if (m_UseGraphicAlpha)
+				{
+					// Scales outline alpha by vertex alpha, e.g. 128 * 255 / 255 = 128, and a
+					// vertex alpha of 0 gives 0.
+					color2.a = (byte)((color2.a * verts[i].color.a) / 255);
+				}
+				item.color = color2;
+				verts[i] = item;
+			}
+		}
+
+		protected void ApplyShadow(System.Collections.Generic.List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
+		{
+			int num = verts.Count * 2;
+			if (verts.Capacity < num)
+			{
+				verts.Capacity = num;
+			}
+			ApplyShadowZeroAlloc(verts, color, start, end, x, y);
+		}
+
+		public override void ModifyMesh(VertexHelper vh)
+		{
+			if (!IsActive())
+			{
+				return;
+			}
+			System.Collections.Generic.List<UIVertex> list = new System.Collections.Generic.List<UIVertex>();
+			vh.GetUIVertexStream(list);
+			Text component = GetComponent<Text>();
+			float num = 1f;
+			if ((bool)component && component.resizeTextForBestFit)
+			{
+				// Scales the offset to the best-fit size, e.g. size 19 with max 20 gives 19 / 19 =
+				// 1.
+				num = (float)component.cachedTextGenerator.fontSizeUsedForBestFit / (float)(component.resizeTextMaxSize - 1);
+			}
+			float x = effectDistance.x * num;
+			float num2 = effectDistance.y * num;
+			int start = 0;
+			int count = list.Count;
+			ApplyShadow(list, effectColor, start, list.Count, x, num2);
+			// Each pass works only on the originals the previous pass appended.
+			start = count;
+			count = list.Count;
+			ApplyShadow(list, effectColor, start, list.Count, x, 0f - num2);
+			start = count;
+			count = list.Count;
+			ApplyShadow(list, effectColor, start, list.Count, 0f - x, num2);
+			start = count;
+			count = list.Count;
+			ApplyShadow(list, effectColor, start, list.Count, 0f - x, 0f - num2);
+			start = count;
+			count = list.Count;
+			ApplyShadow(list, effectColor, start, list.Count, x, 0f);
+			start = count;
+			count = list.Count;
+			ApplyShadow(list, effectColor, start, list.Count, 0f - x, 0f);
+			start = count;
+			count = list.Count;
+			ApplyShadow(list, effectColor, start, list.Count, 0f, num2);
+			start = count;
+			ApplyShadow(list, effectColor, start, list.Count, 0f, 0f - num2);
+			// The final mesh holds nine times the original vertices: eight outline copies, then
+			// the original.
+			vh.Clear();
+			vh.AddUIVertexTriangleStream(list);
+		}
+	}
+}
