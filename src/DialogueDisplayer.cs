@@ -99,7 +99,7 @@ public class DialogueDisplayer {
 
             if (sound != null) {
                 // Plays the sound at most every soundSkip + 1 characters and never on a full stop.
-                if (sCount <= 0 && c != '.') {
+                if (sCount < 0 && c != '.') {
                     sound.Play();
                     sCount = soundSkip;
                 }
