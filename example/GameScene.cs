@@ -10,7 +10,7 @@ using UnityEngine.UI.Extensions;
 /// </summary>
 public class GameScene
 {
-    public const int PlayerBulletLayer = 8;
+    private const int PlayerBulletLayer = 8;
 
     public readonly SceneManager manager;
 
@@ -20,16 +20,10 @@ public class GameScene
         Transform prefabs = new GameObject("prefabs").transform;
         prefabs.gameObject.SetActive(false);
 
-        GameObject playerBullet = Prefab<Bullet1_Controller>(prefabs, "player_bullet").gameObject;
-        playerBullet.tag = "plr_bullet";
+        GameObject playerBullet = Bullet<Bullet1_Controller>(prefabs, "plr_bullet");
         playerBullet.layer = PlayerBulletLayer;
-        playerBullet.AddComponent<Collider2D>();
-        GameObject enemyBullet = Prefab<Bullet1_Controller>(prefabs, "enemy_bullet").gameObject;
-        enemyBullet.tag = "enemy_bullet";
-        enemyBullet.AddComponent<Collider2D>();
-        GameObject orbitBullet = Prefab<Bullet1_Circ_Controller>(prefabs, "orbit_bullet").gameObject;
-        orbitBullet.tag = "enemy_bullet";
-        orbitBullet.AddComponent<Collider2D>();
+        GameObject enemyBullet = Bullet<Bullet1_Controller>(prefabs, "enemy_bullet");
+        GameObject orbitBullet = Bullet<Bullet1_Circ_Controller>(prefabs, "enemy_bullet");
 
         manager = new GameObject("scene_manager").AddComponent<SceneManager>();
 
@@ -62,6 +56,7 @@ public class GameScene
         acceptance.bossname = "ACCEPTANCE";
         manager.acceptance = acceptance.gameObject;
 
+        // The player has no collider: its own overlap test would find it.
         var player = Prefab<Player_Control>(prefabs, "player");
         player.transform.position = new Vector3(-2, -3.5f, 0);
         player.bullet = playerBullet;
@@ -107,6 +102,14 @@ public class GameScene
         var prefab = new GameObject(name);
         prefab.transform.parent = holder;
         return prefab.AddComponent<T>();
+    }
+
+    private static GameObject Bullet<T>(Transform holder, string tag) where T : Component, new()
+    {
+        GameObject bullet = Prefab<T>(holder, tag).gameObject;
+        bullet.tag = tag;
+        bullet.AddComponent<Collider2D>();
+        return bullet;
     }
 
     private static Transform Child(Transform parent, string name, float x)
