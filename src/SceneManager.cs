@@ -43,6 +43,9 @@ public class SceneManager : MonoBehaviour
     private EnemyController currBoss;
     private Player_Control player;
 
+    // The pending end-of-game reset, stopped by a loss
+    private IEnumerator reset;
+
     private bool inbattle = false;
     private bool ingame = false;
     private bool startgame = false;
@@ -169,7 +172,8 @@ public class SceneManager : MonoBehaviour
                     Quaternion.identity).GetComponent<EnemyController>();
 
                 // Acceptance also schedules the end-of-game reset 10 s from now.
-                StartCoroutine(ResetGame());
+                reset = ResetGame();
+                StartCoroutine(reset);
                 break;
 
         }
@@ -260,7 +264,8 @@ public class SceneManager : MonoBehaviour
         endtext.SetActive(false);
         
         // ingame stays true for 2 more seconds, so the menu ignores Shoot and Q until then.
-        Destroy(currBoss.gameObject);
+        // ACCEPTANCE may have been beaten, and so destroyed, already.
+        if (currBoss != null) { Destroy(currBoss.gameObject); }
         Destroy(player.gameObject);
 
         inbattle = false;
@@ -276,6 +281,8 @@ public class SceneManager : MonoBehaviour
 
     IEnumerator Loss()
     {
+        // A loss at ACCEPTANCE ends the game, so its reset must not fire in the next one.
+        if (reset != null) { StopCoroutine(reset); }
         music.Stop();
         bossmusic.Stop();
         // Bullets are separate objects, so they are cleared before the boss is destroyed.

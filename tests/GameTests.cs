@@ -71,6 +71,15 @@ public class GameTests
         return (boss.bossname, refills);
     }
 
+    // Starts a normal game and beats the four bosses; gives the time ACCEPTANCE came.
+    private float ReachAcceptance()
+    {
+        StartGame("Shoot");
+        for (int i = 0; i < 4; i++) BeatBoss();
+        Input.Hold(0, 0);
+        return Time.time;
+    }
+
     private GameObject EnemyBulletOnPlayer() =>
         Object.Instantiate(m.boss_denial.GetComponent<Denial_BossController>().bullet1, scene.Player.transform.position, Quaternion.identity);
 
@@ -130,10 +139,7 @@ public class GameTests
     [Fact]
     public void AcceptanceEndsTheGameAndTheMenuComesBackForANewGame()
     {
-        StartGame("Shoot");
-        for (int i = 0; i < 4; i++) BeatBoss();
-        Input.Hold(0, 0);
-        float came = Time.time;
+        float came = ReachAcceptance();
         Assert.Equal("ACCEPTANCE", scene.Boss.bossname);
 
         Assert.True(Until(() => m.endtext.activeSelf, 9));
@@ -176,6 +182,22 @@ public class GameTests
         Assert.False(m.menuDisplay.activeSelf);
         Assert.True(Until(() => m.menuDisplay.activeSelf, 0.2f));
         Assert.False(m.losstext.activeSelf);
+    }
+
+    [Fact]
+    public void LossAtAcceptanceCancelsItsResetSoTheNextGamePlaysOn()
+    {
+        float came = ReachAcceptance();
+        Assert.True(Until(() => scene.Boss.ready, 5));
+        scene.Player.SetHealth(1);
+        EnemyBulletOnPlayer();
+        Assert.True(Until(() => m.menuDisplay.activeSelf, 4.2f));
+
+        StartGame("Shoot");
+        scene.Run(came + 10.5f - Time.time);
+        Assert.False(m.menuDisplay.activeSelf);
+        Assert.NotNull(scene.Player);
+        Assert.Equal("DENIAL", scene.Boss.bossname);
     }
 
     [Fact]
