@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace UnityEngine.UI.Extensions
 {
 	[AddComponentMenu("UI/Effects/Extensions/Nicer Outline")]
@@ -21,9 +23,9 @@ namespace UnityEngine.UI.Extensions
 			set
 			{
 				m_EffectColor = value;
-				if (base.graphic != null)
+				if (graphic != null)
 				{
-					base.graphic.SetVerticesDirty();
+					graphic.SetVerticesDirty();
 				}
 			}
 		}
@@ -54,12 +56,12 @@ namespace UnityEngine.UI.Extensions
 					value.y = -600f;
 				}
 				// Vertices are only marked dirty when the value actually changes.
-				if (!(m_EffectDistance == value))
+				if (m_EffectDistance != value)
 				{
 					m_EffectDistance = value;
-					if (base.graphic != null)
+					if (graphic != null)
 					{
-						base.graphic.SetVerticesDirty();
+						graphic.SetVerticesDirty();
 					}
 				}
 			}
@@ -74,9 +76,9 @@ namespace UnityEngine.UI.Extensions
 			set
 			{
 				m_UseGraphicAlpha = value;
-				if (base.graphic != null)
+				if (graphic != null)
 				{
-					base.graphic.SetVerticesDirty();
+					graphic.SetVerticesDirty();
 				}
 			}
 		}
@@ -86,13 +88,13 @@ namespace UnityEngine.UI.Extensions
 		/// overwritten with the shifted, recoloured copy. Originals therefore always end up last
 		/// and draw on top.
 		/// </summary>
-		protected void ApplyShadowZeroAlloc(System.Collections.Generic.List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
+		protected void ApplyShadowZeroAlloc(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
 		{
 			// Capacity is doubled up front so the Adds in the loop don't regrow the list.
-			int num = verts.Count * 2;
-			if (verts.Capacity < num)
+			int neededCapacity = verts.Count * 2;
+			if (verts.Capacity < neededCapacity)
 			{
-				verts.Capacity = num;
+				verts.Capacity = neededCapacity;
 			}
 			for (int i = start; i < end; i++)
 			{
@@ -102,24 +104,24 @@ namespace UnityEngine.UI.Extensions
 				position.x += x;
 				position.y += y;
 				item.position = position;
-				Color32 color2 = color;
+				Color32 outlineColor = color;
 				if (m_UseGraphicAlpha)
 				{
 					// Scales outline alpha by vertex alpha, e.g. 128 * 255 / 255 = 128, and a
 					// vertex alpha of 0 gives 0.
-					color2.a = (byte)((color2.a * verts[i].color.a) / 255);
+					outlineColor.a = (byte)((outlineColor.a * verts[i].color.a) / 255);
 				}
-				item.color = color2;
+				item.color = outlineColor;
 				verts[i] = item;
 			}
 		}
 
-		protected void ApplyShadow(System.Collections.Generic.List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
+		protected void ApplyShadow(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
 		{
-			int num = verts.Count * 2;
-			if (verts.Capacity < num)
+			int neededCapacity = verts.Count * 2;
+			if (verts.Capacity < neededCapacity)
 			{
-				verts.Capacity = num;
+				verts.Capacity = neededCapacity;
 			}
 			ApplyShadowZeroAlloc(verts, color, start, end, x, y);
 		}
@@ -130,42 +132,42 @@ namespace UnityEngine.UI.Extensions
 			{
 				return;
 			}
-			System.Collections.Generic.List<UIVertex> list = new System.Collections.Generic.List<UIVertex>();
+			List<UIVertex> list = new List<UIVertex>();
 			vh.GetUIVertexStream(list);
 			Text component = GetComponent<Text>();
-			float num = 1f;
-			if ((bool)component && component.resizeTextForBestFit)
+			float bestFitScale = 1f;
+			if (component && component.resizeTextForBestFit)
 			{
 				// Scales the offset to the best-fit size, e.g. size 19 with max 20 gives 19 / 19 =
 				// 1.
-				num = (float)component.cachedTextGenerator.fontSizeUsedForBestFit / (float)(component.resizeTextMaxSize - 1);
+				bestFitScale = (float)component.cachedTextGenerator.fontSizeUsedForBestFit / (component.resizeTextMaxSize - 1);
 			}
-			float x = effectDistance.x * num;
-			float num2 = effectDistance.y * num;
+			float x = effectDistance.x * bestFitScale;
+			float y = effectDistance.y * bestFitScale;
 			int start = 0;
 			int count = list.Count;
-			ApplyShadow(list, effectColor, start, list.Count, x, num2);
+			ApplyShadow(list, effectColor, start, list.Count, x, y);
 			// Each pass works only on the originals the previous pass appended.
 			start = count;
 			count = list.Count;
-			ApplyShadow(list, effectColor, start, list.Count, x, 0f - num2);
+			ApplyShadow(list, effectColor, start, list.Count, x, -y);
 			start = count;
 			count = list.Count;
-			ApplyShadow(list, effectColor, start, list.Count, 0f - x, num2);
+			ApplyShadow(list, effectColor, start, list.Count, -x, y);
 			start = count;
 			count = list.Count;
-			ApplyShadow(list, effectColor, start, list.Count, 0f - x, 0f - num2);
+			ApplyShadow(list, effectColor, start, list.Count, -x, -y);
 			start = count;
 			count = list.Count;
 			ApplyShadow(list, effectColor, start, list.Count, x, 0f);
 			start = count;
 			count = list.Count;
-			ApplyShadow(list, effectColor, start, list.Count, 0f - x, 0f);
+			ApplyShadow(list, effectColor, start, list.Count, -x, 0f);
 			start = count;
 			count = list.Count;
-			ApplyShadow(list, effectColor, start, list.Count, 0f, num2);
+			ApplyShadow(list, effectColor, start, list.Count, 0f, y);
 			start = count;
-			ApplyShadow(list, effectColor, start, list.Count, 0f, 0f - num2);
+			ApplyShadow(list, effectColor, start, list.Count, 0f, -y);
 			// The final mesh holds nine times the original vertices: eight outline copies, then
 			// the original.
 			vh.Clear();
