@@ -223,8 +223,7 @@ public class SceneManager : MonoBehaviour
             musicPlaying = false;
         }
 
-        string f = currBoss.bossname;
-        StartCoroutine(textout.DisplayDialogue(f, "#"));
+        StartCoroutine(textout.DisplayDialogue(currBoss.bossname, "#"));
 
         while (!textout.finished)
         {
