@@ -62,7 +62,7 @@ public class Bullet1_Circ_Controller : Bullet1_Controller {
             rot += 50f * Time.deltaTime;
         }
 
-        Vector3 pos = default(Vector3);
+        Vector3 pos = new Vector3();
         // Slot angle k * 360/n plus the shared rotation, so bullets keep equal spacing while
         // spinning. Example: n = 8, k = 2 sits at 90 degrees before rotation.
         pos.x = originX + rad * Mathf.Cos(k * (360f/n) * Mathf.PI / 180f + (rot * Mathf.PI / 180f * rotscale));
